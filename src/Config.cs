@@ -34,4 +34,12 @@ namespace ModelTester
                 OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
         }
     }
+
+    /// <summary>
+    /// Данные таблицы коэффициентов окна KttsWindow
+    /// </summary>
+    public class GridData
+    {
+        public ObservableCollectionPropertyNotify<Ktts> Param { get; set; } = new();
+    }
 }

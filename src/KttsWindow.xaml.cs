@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using ModelTester.Services;
 
 namespace ModelTester
 {

@@ -703,13 +703,13 @@ namespace ModelTester
                             // would shrink.
                             switch (viewModel.TimeAccelerator)
                             {
-                                case enTimeAccel.TIME_MIN:
+                                case Models.enTimeAccel.TIME_MIN:
                                     stepTime = 1; break;
-                                case enTimeAccel.TIME_HOUR:
+                                case Models.enTimeAccel.TIME_HOUR:
                                     stepTime = 60; timeUnit = "час."; break;
-                                case enTimeAccel.TIME_DAY:
+                                case Models.enTimeAccel.TIME_DAY:
                                     stepTime = 1440; timeUnit = "дн."; coeff = coeff * 24; break;
-                                case enTimeAccel.TIME_WEEK:
+                                case Models.enTimeAccel.TIME_WEEK:
                                     stepTime = 10080; timeUnit = "нед."; coeff = coeff * 168; break;
                             }
                             float curTime = GlobalTimeMin;
@@ -1028,10 +1028,10 @@ namespace ModelTester
 
                 ViewModel? viewKtts = ktts.ChartKtts.DataContext as ViewModel;
                 if (viewKtts != null)
-                    viewKtts.TimeAccelerator = (enTimeAccel)ktts.ComboBoxAccelerator.SelectedIndex;
+                    viewKtts.TimeAccelerator = (Models.enTimeAccel)ktts.ComboBoxAccelerator.SelectedIndex;
                 ViewModel? viewSensor = user.ChartSensors.DataContext as ViewModel;
                 if (viewSensor != null)
-                    viewSensor.TimeAccelerator = (enTimeAccel)ktts.ComboBoxAccelerator.SelectedIndex;
+                    viewSensor.TimeAccelerator = (Models.enTimeAccel)ktts.ComboBoxAccelerator.SelectedIndex;
             }
             catch (Exception ex)
             {

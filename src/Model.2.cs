@@ -124,13 +124,13 @@ namespace ModelTester
             Vb.Value = Sensors.Vb.Value;
             Pd.Value = Sensors.Pd.Value;
 
-            Ktts_sum.Value = 1.0;
-            Ktts_eso.Value = 1.0;
-            Ktts_ssi.Value = 1.0;
-            Ktts_hum.Value = 1.0;
-            Ktts_humw.Value = 1.0;
-            Ktts_pd.Value = 1.0;
-            Ktts_vt.Value = 1.0;
+            Ktts_sum.Value = 1.0f;
+            Ktts_eso.Value = 1.0f;
+            Ktts_ssi.Value = 1.0f;
+            Ktts_hum.Value = 1.0f;
+            Ktts_humw.Value = 1.0f;
+            Ktts_pd.Value = 1.0f;
+            Ktts_vt.Value = 1.0f;
         }
         ~Model()
         {

@@ -220,7 +220,7 @@ namespace ModelTester
         public static Param Kn = new Param()
         {
             Name = "Kn", Desc = "Коэффициент нагрузки", 
-            Unit = "ед.", Value = 0.5, Max = 2
+            Unit = "ед.", Value = 0.5f, Max = 2
         };
         public static Param Tb = new Param()
         {
@@ -263,7 +263,7 @@ namespace ModelTester
             Name = "Ktts",
             Desc = "Итоговый Кттс",
             Value = 1, 
-            Min = 0.6, 
+            Min = 0.6f,
             Max = 1
         };
         public static Param Ktts_eso = new Param()
@@ -271,7 +271,7 @@ namespace ModelTester
             Name = "Keso", 
             Desc = "Кттс эффективности системы охлаждения",
             Value = 1, 
-            Min = 0.6, 
+            Min = 0.6f,
             Max = 1
         };
         public static Param Ktts_ssi = new Param()
@@ -279,7 +279,7 @@ namespace ModelTester
             Name = "Kssi", 
             Desc = "Кттс скорости старения изоляции",
             Value = 1, 
-            Min = 0.6, 
+            Min = 0.6f,
             Max = 1
         };
         public static Param Ktts_hum = new Param()
@@ -287,7 +287,7 @@ namespace ModelTester
             Name = "Khm", 
             Desc = "Кттс влагосодержания в масле",
             Value = 1, 
-            Min = 0.6, 
+            Min = 0.6f,
             Max = 1
         };
         public static Param Ktts_humw = new Param()
@@ -295,7 +295,7 @@ namespace ModelTester
             Name = "Khw",
             Desc = "Кттс влагосодержания в изоляции",
             Value = 1,
-            Min = 0.6,
+            Min = 0.6f,
             Max = 1
         };
         public static Param Ktts_pd = new Param()
@@ -303,7 +303,7 @@ namespace ModelTester
             Name = "Kpd",
             Desc = "Кттс изоляции по ЧР",
             Value = 1,
-            Min = 0.6,
+            Min = 0.6f,
             Max = 1
         };
         public static Param Ktts_vt = new Param()
@@ -311,7 +311,7 @@ namespace ModelTester
             Name = "Kvt",
             Desc = "Кттс конструкции трасформатора",
             Value = 1,
-            Min = 0.6,
+            Min = 0.6f,
             Max = 1
         };
     }

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 
-namespace ModelTester;
+namespace ModelTester.Services;
 
 internal static class Utils
 {
@@ -26,7 +26,7 @@ internal static class Utils
             settings.Baudrate,
             parity,
             (int)settings.DataBits,
-            (StopBits)(settings.StopBits + 1));
+            (System.IO.Ports.StopBits)(settings.StopBits + 1));
         ModbusMaster result = null;
         // On any failure the port is closed and disposed before rethrowing, so no open handle
         // leaks.

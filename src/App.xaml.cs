@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace ModelTester;
+
+public partial class App : Application
+{
+}

@@ -74,7 +74,7 @@ namespace ModelTester.Models
 
         public bool IsInfo { get { return false; } }
         public bool IsActive { get; set; }
-        public bool IsSamples { get; set; }
+        public bool IsSamples { get; set; } = true;
         public bool IsResource { get { return false; } }
         public bool IsRepairTime { get { return false; } }
         public int? ModelNumber { get { return 1; } }

@@ -74,6 +74,8 @@ public class ModelProcessorTests
     public void TheNntosSampleFeedsAmbientAndLoadFromItsTableAndRewindsWhenCancelled()
     {
         var nntos = (Model01NNTOS)ModelsTests.Start("NNTOS");
+        // MainWindow offers a model's samples only when it says it has them.
+        Assert.True(nntos.IsSamples);
         nntos.SampleNumber = 0;
         ModelsTests.Step(nntos, 2);
         Assert.Equal(nntos.Tenv[1], Pool.GetValue("Tenv"));

@@ -708,9 +708,9 @@ namespace ModelTester
                                 case Models.enTimeAccel.TIME_HOUR:
                                     stepTime = 60; timeUnit = "час."; break;
                                 case Models.enTimeAccel.TIME_DAY:
-                                    stepTime = 1440; timeUnit = "дн."; coeff = coeff * 24; break;
+                                    stepTime = 1440; timeUnit = "дн."; coeff = 60 * 24; break;
                                 case Models.enTimeAccel.TIME_WEEK:
-                                    stepTime = 10080; timeUnit = "нед."; coeff = coeff * 168; break;
+                                    stepTime = 10080; timeUnit = "нед."; coeff = 60 * 168; break;
                             }
                             float curTime = GlobalTimeMin;
                             for (int i = 0; i < stepTime; i++)

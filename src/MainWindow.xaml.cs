@@ -698,9 +698,7 @@ namespace ModelTester
                             Shift_Model(viewModel, model, false);
 
                             // stepTime and coeff are shared across all model tabs; the last active
-                            // model's accelerator wins. coeff compounds per model: with two active
-                            // models on TIME_DAY it becomes 60*24*24, so the displayed run time
-                            // would shrink.
+                            // model's accelerator wins.
                             switch (viewModel.TimeAccelerator)
                             {
                                 case Models.enTimeAccel.TIME_MIN:
@@ -759,9 +757,9 @@ namespace ModelTester
                             ktts.LabelTNar.Content = "Время наработки, " + timeUnit;
 
                             float val = model.GetMinKtts();
-                            // A model whose only coefficient is Ktts_none has no status light; all
-                            // three LEDs are switched off.
-                            if (model.KttsIds.Length == 1 && model.KttsIds[0] == Coeff.Ktts_none.Name)
+                            // A model whose only coefficient is Ktts_none (its Id is listed) has no
+                            // status light; all three LEDs are switched off.
+                            if (model.KttsIds.Length == 1 && model.KttsIds[0] == Coeff.Ktts_none.Id)
                             {
                                 if (ktts.LedState != 0)
                                 {

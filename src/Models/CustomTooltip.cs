@@ -8,7 +8,6 @@ using LiveChartsCore.SkiaSharpView.VisualElements;
 using LiveChartsCore.VisualElements;
 using SkiaSharp;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace ModelTester.Models;
 
@@ -59,12 +58,8 @@ public class CustomTooltip
 	/// </summary>
 	public void Show(IEnumerable<ChartPoint> points, Chart<SkiaSharpDrawingContext> chart, double x)
 	{
-		// The panel is rebuilt on every show, and the old entries are removed from the chart too.
-		foreach (var ve in _stackPanel.Children.ToArray())
-		{
-			_stackPanel.Children.Remove(ve);
-			chart.RemoveVisual(ve);
-		}
+		// The panel is rebuilt on every show; only the panel itself is on the chart.
+		_stackPanel.Children.Clear();
 
 		foreach (var point in points)
 		{

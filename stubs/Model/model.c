@@ -1,7 +1,7 @@
 /*
  * Stand-in for Model.dll, the maker's native library of transformer models, which cannot be had
- * here. The tests build it with gcc into their output folder as Model.dll (skipped on Windows,
- * where the real library sits beside the program).
+ * here. The tests build it with gcc into their output folder as Model.dll (not on Windows); on
+ * Windows the README's start builds it with MinGW-w64's gcc beside the program.
  *
  * It holds the functions the models in src/Models call, with the signatures and struct layouts
  * of their DllImports. Each computes its result from its arguments with a small, plain formula:

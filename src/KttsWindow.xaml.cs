@@ -152,7 +152,7 @@ namespace ModelTester
            
             // The fractions are shown as percentages, for example Risol 0.873 becomes "87".
             string s = "Ресурс изоляции: " + (Archive?.model_result.Risol * 100)?.ToString("F0") + "%\n";
-            s += "Время до ремонта: " + Archive?.model_result.dTpp.ToString("F0") + " мес.\n";
+            s += "Время до ремонта: " + (Archive?.model_result.dTpp * 12)?.ToString("F0") + " мес.\n";
             // With no archive, zero operating hours are passed to the formatter.
             s += "Время наработки: " + Utils.GetTnarString(Archive.HasValue ? Archive.Value.Tnar : 0) + "\n";
             s += "Текущий индекс часов: " + Archive?.hour_index.ToString() + "\n";

@@ -532,7 +532,7 @@ namespace ModelTester.Models
                 
                 // Risol is scaled by 100, so 0.25 becomes 25.
                 Risol = archive.model_result.Risol * 100;
-                RepairTimeMonth = archive.model_result.dTpp;
+                RepairTimeMonth = archive.model_result.dTpp * 12;
             }
         }
 

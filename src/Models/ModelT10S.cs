@@ -308,7 +308,7 @@ namespace ModelTester.Models
 
                 // Scaled by 100 for display; a model value of 2.5 shows up as 250.
                 Risol = archive.model_result.Risol * 100;
-                RepairTimeMonth = archive.model_result.dTpp;
+                RepairTimeMonth = archive.model_result.dTpp * 12;
             }
         }
 

@@ -315,7 +315,7 @@ namespace ModelTester.Models
                 // The x100 display scaling applies only here; the archive holds the value
                 // unscaled.
                 Risol = archive.model_result.Risol * 100;
-                RepairTimeMonth = archive.model_result.dTpp;
+                RepairTimeMonth = archive.model_result.dTpp * 12;
             }
         }
 

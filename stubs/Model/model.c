@@ -607,7 +607,7 @@ float hotpoint_temp(float oil_temp, float In, float Ic)
 
 /* Ageing of the insulation: the hot spot at the load Kn against the reference of its class
  * (A, E, B, F, H: the class temperature less 7 K). Accumulates the ageing into the resource
- * (Risol, a fraction) and the months left at this rate (dTpp). */
+ * (Risol, a fraction) and the years left at this rate (dTpp). */
 float calc_isol(float oil_temp, float Kn, int isol_class)
 {
     static const float CLASS_TEMP[5] = {105, 120, 130, 155, 180};
@@ -618,7 +618,7 @@ float calc_isol(float oil_temp, float Kn, int isol_class)
 
     ModelResult *result = &tdm.archive.model_result;
     result->Risol = clamp01(1 - tdm.aged_min / NORMAL_LIFE_MIN);
-    result->dTpp = result->Risol * NORMAL_LIFE_MIN / tdm.ageing / MONTH_MIN;
+    result->dTpp = result->Risol * NORMAL_LIFE_MIN / tdm.ageing / (12 * MONTH_MIN);
     float k = clamp01(coeff(log2f(tdm.ageing), 0, 3));
     tdm.archive.Ktts_ssi[RECORD] = k;
     return k;

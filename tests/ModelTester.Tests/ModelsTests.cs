@@ -255,6 +255,8 @@ public class ModelsTests
         Assert.Equal(0.6f, Pool.GetKtts("Ktts").Value);
         Assert.True(model.Risol < 100 && model.Risol > 99);
         Assert.True(model.RepairTimeMonth > 0);
+        // The archive gives the residual resource in years.
+        Assert.Equal(12 * ((ModelT10)model).archive.model_result.dTpp, model.RepairTimeMonth);
         Assert.EndsWith(" ppm", Pool.GetSensor("Hrel").ToolTip);
     }
 

@@ -65,11 +65,11 @@ namespace ModelTester
         }
 
         /// <summary>
-        /// The hourly history fills all 24 cells directly. When ktts is null the row keeps whatever
-        /// values it already had.
+        /// The hourly history fills all 24 cells directly. When ktts is null every cell gets "-".
         /// </summary>
         private void DataFill24(int index, float[]? ktts)
         {
+            FillEmpty(index);
             if(ktts != null)
             {
                 for (int i = 0; i < Const.MINUTE_ARCHIVE_SIZE; i++)

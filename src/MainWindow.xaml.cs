@@ -145,8 +145,7 @@ namespace ModelTester
             checkBox.SetBinding(CheckBox.IsCheckedProperty, new Binding { Source = sensor, Path = new PropertyPath("Visible") });
 
             TextBox textBox = new TextBox { Width = 45, Height = 20, Margin = new Thickness(6, 0, 6, 0), TextAlignment = TextAlignment.Center, Background = Brushes.AliceBlue };
-            // A Visibility converter on a bool IsEnabled target.
-            textBox.SetBinding(IsEnabledProperty, new Binding { Source = sensor, Path = new PropertyPath("Visible"), Converter = new BooleanToVisibilityConverter() });
+            textBox.SetBinding(IsEnabledProperty, new Binding { Source = sensor, Path = new PropertyPath("Visible") });
             textBox.SetBinding(TextBox.TextProperty, new Binding { Source = sensor, Path = new PropertyPath("Value"), StringFormat = sensor.Format });
             // Parse errors on typed input are shown as validation errors instead of being thrown.
             BindingOperations.GetBinding(textBox, TextBox.TextProperty).ValidationRules.Add(new ExceptionValidationRule());
@@ -595,7 +594,7 @@ namespace ModelTester
 								viewModel.X = 0;
 								viewModel.Points = default;
 							}
-							MyTooltipS.Hide(cartesianChart);
+							MyTooltipK.Hide(cartesianChart);
 							cartesianChart.Canvas.Invalidate();
 						}
 					}

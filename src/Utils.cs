@@ -20,6 +20,8 @@ internal static class Utils
         {
             case Parity.Even: parity = System.IO.Ports.Parity.Even; break;
             case Parity.Odd: parity = System.IO.Ports.Parity.Odd; break;
+            case Parity.Mark: parity = System.IO.Ports.Parity.Mark; break;
+            case Parity.Space: parity = System.IO.Ports.Parity.Space; break;
         }
         SerialPort port = new SerialPort(
             settings.SelectedCOM,

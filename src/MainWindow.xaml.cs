@@ -484,7 +484,7 @@ namespace ModelTester
                 TabItem? tabControlModel = control.TabControlModel.Items[i] as TabItem;
                 if (tabControlModel != null)
                 {
-                    if ((string)tabControlModel.Name == Name)
+                    if (tabControlModel.Name == Name)
                     {
                         TabItem? tabControlKtts = control.TabControlKtts.Items[i] as TabItem;
                         if (tabControlKtts == null)
@@ -848,7 +848,7 @@ namespace ModelTester
                     {
                         for (int i = 0; i < cnt; i++)
                         {
-                            view.Values[j][i].X = (double)i;
+                            view.Values[j][i].X = i;
                             view.Values[j][i].Y = sensorValue;
                         }
                     }

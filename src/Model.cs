@@ -30,25 +30,25 @@ namespace ModelTester
                 if(++min6_counter == 10 )
                 {
                     min6_counter = 0;
-                    Ktts_eso.Value = DLL.calc_cooling((float)Tb.Value, (float)Tenv.Value, (float)Kn.Value);
+                    Ktts_eso.Value = DLL.calc_cooling(Tb.Value, Tenv.Value, Kn.Value);
                 }
                     
-                hpt = DLL.hotpoint_temp((float)Tb.Value, (float)Kn.Value, settings.Tnntn);
+                hpt = DLL.hotpoint_temp(Tb.Value, Kn.Value, settings.Tnntn);
                 
             }
             else
             {
                 // Other device types pass a fixed load factor of 1.0 instead of Kn.
-                hpt = DLL.hotpoint_temp((float)Tb.Value, 1.0f, settings.Tnntn);
+                hpt = DLL.hotpoint_temp(Tb.Value, 1.0f, settings.Tnntn);
             }
-            O = DLL.oil_moisture((float)Tb.Value, (float)Hrel.Value);
+            O = DLL.oil_moisture(Tb.Value, Hrel.Value);
             // The insulation moisture needs both the oil moisture and the hot-spot temperature, so
             // it must come after both of them.
             u = DLL.isol_moisture(O, hpt);
 
-            Ktts_ssi.Value = DLL.calc_isol((float)Tb.Value, (float)Kn.Value, (int)settings.IsolClass);
-            Ktts_vt.Value = DLL.calc_vibration((float)Vb.Value, 100.0f, 100.0f, (float)Kn.Value);
-            Ktts_hum.Value = DLL.calc_humidity_oil((float)Tb.Value, O, u, settings.Hmp, settings.Temin);
+            Ktts_ssi.Value = DLL.calc_isol(Tb.Value, Kn.Value, (int)settings.IsolClass);
+            Ktts_vt.Value = DLL.calc_vibration(Vb.Value, 100.0f, 100.0f, Kn.Value);
+            Ktts_hum.Value = DLL.calc_humidity_oil(Tb.Value, O, u, settings.Hmp, settings.Temin);
             Ktts_humw.Value = DLL.calc_humidity_isol();
             // The reading is shifted and scaled before use. For example, Pd = 0 gives (0 + 70) /
             // 0.7 = 100, and Pd = -70 gives 0.
@@ -58,11 +58,11 @@ namespace ModelTester
             // otherwise 1.0 after SensReset.
             if (type == default(enDeviceType))
             {
-                Ktts_sum.Value = DLL.calc_final10((float)Ktts_ssi.Value, (float)Ktts_hum.Value, (float)Ktts_humw.Value, (float)Ktts_pd.Value, (float)Ktts_vt.Value);
+                Ktts_sum.Value = DLL.calc_final10(Ktts_ssi.Value, Ktts_hum.Value, Ktts_humw.Value, Ktts_pd.Value, Ktts_vt.Value);
             }
             else
             {
-                Ktts_sum.Value = DLL.calc_final((float)Ktts_eso.Value, (float)Ktts_ssi.Value, (float)Ktts_hum.Value, (float)Ktts_humw.Value, (float)Ktts_pd.Value, (float)Ktts_vt.Value);
+                Ktts_sum.Value = DLL.calc_final(Ktts_eso.Value, Ktts_ssi.Value, Ktts_hum.Value, Ktts_humw.Value, Ktts_pd.Value, Ktts_vt.Value);
             }
             GetArchive();
         }

@@ -27,7 +27,7 @@ internal static class Utils
             settings.SelectedCOM,
             settings.Baudrate,
             parity,
-            (int)settings.DataBits,
+            settings.DataBits,
             (System.IO.Ports.StopBits)(settings.StopBits + 1));
         ModbusMaster result = null;
         // On any failure the port is closed and disposed before rethrowing, so no open handle

@@ -42,7 +42,7 @@ public interface IModel
             if (id == Coeff.Ktts_sum.Id)
                 return param.Value;
             else if (param.Value < res)
-                res = (float)param.Value;
+                res = param.Value;
         }
         return res;
     }

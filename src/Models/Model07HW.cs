@@ -75,7 +75,7 @@ public class Model07HW : IModel
             // anything at or below 155,520 is capped at 100.
             var value = 0.5f * 24 * 60 * 60 * 30 * 12 / outTNNT.LifeLoss;
             if (value > 100) value = 100;
-            Risol = (float)(value);
+            Risol = value;
         }
 
         Pool.SetSensor("TnntR", Tnnt);

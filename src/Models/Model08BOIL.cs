@@ -71,7 +71,7 @@ public class Model08BOIL : IModel
             // gives Risol in the range up to 100.
             var value = 0.5f * 24 * 60 * 60 * 30 * 12 / outTNNT.LifeLoss;
             if (value > 100) value = 100;
-            Risol = (float)(value);
+            Risol = value;
         }
 
         Pool.SetSensor("TnntR", Tnnt);

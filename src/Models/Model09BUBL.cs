@@ -79,7 +79,7 @@ public class Model09BUBL : IModel
             // 15,552,000 / LifeLoss, capped at 100; for example, a LifeLoss of 1,555,200 gives 10.
             var value = 0.5f * 24 * 60 * 60 * 30 * 12 / outTNNT.LifeLoss;
             if (value > 100) value = 100;
-            Risol = (float)(value);
+            Risol = value;
         }
 
         Pool.SetSensor("TnntR", Tnnt);

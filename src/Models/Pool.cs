@@ -148,7 +148,7 @@ public static class Pool
 			item = Ktts.FirstOrDefault(x => x.Id == id);
 
 		if (item != null)
-			return (float)item.Value;
+			return item.Value;
 
 		throw new ArgumentException($@"Не могу найти параметр {id}");
 	}

@@ -108,14 +108,13 @@ namespace ModelTester
             panel.SetBinding(VisibilityProperty, new Binding { Source = sensor, Path = new PropertyPath("Visible"), Converter = new BooleanToVisibilityConverter() });
             if (sensor.IsResult == false)
             {
-                Label LabelMax = new Label { Content = sensor.Name, HorizontalAlignment = HorizontalAlignment.Center, Margin = new Thickness { Left = 0, Right = 0, Top = -6, Bottom = -6 } };
-                DockPanel.SetDock(LabelMax, Dock.Top);
+                Label LabelName = new Label { Content = sensor.Name, HorizontalAlignment = HorizontalAlignment.Center, Margin = new Thickness { Left = 0, Right = 0, Top = -6, Bottom = -6 } };
+                DockPanel.SetDock(LabelName, Dock.Top);
                 Label LabelUnit = new Label { Content = sensor.Unit, HorizontalAlignment = HorizontalAlignment.Center, Margin = new Thickness { Left = 0, Right = 0, Top = -6, Bottom = -6 } };
                 DockPanel.SetDock(LabelUnit, Dock.Top);
-                // The label named LabelName shows Max, and LabelMax shows the name; the docking
-                // order puts name, unit, max at the top and min at the bottom.
-                Label LabelName = new Label { Content = sensor.Max, HorizontalAlignment = HorizontalAlignment.Center, Margin = new Thickness { Left = 0, Right = 0, Top = 2, Bottom = -6 } };
-                DockPanel.SetDock(LabelName, Dock.Top);
+                // The docking order puts name, unit, max at the top and min at the bottom.
+                Label LabelMax = new Label { Content = sensor.Max, HorizontalAlignment = HorizontalAlignment.Center, Margin = new Thickness { Left = 0, Right = 0, Top = 2, Bottom = -6 } };
+                DockPanel.SetDock(LabelMax, Dock.Top);
                 Label LabelMin = new Label { Content = sensor.Min, HorizontalAlignment = HorizontalAlignment.Center, Margin = new Thickness { Left = 0, Right = 0, Top = -6, Bottom = -6 } };
                 DockPanel.SetDock(LabelMin, Dock.Bottom);
 
@@ -132,9 +131,9 @@ namespace ModelTester
                 };
                 slider.SetBinding(RangeBase.ValueProperty, new Binding { Source = sensor, Path = new PropertyPath("Value") });
 
-                panel.Children.Add(LabelMax);
-                panel.Children.Add(LabelUnit);
                 panel.Children.Add(LabelName);
+                panel.Children.Add(LabelUnit);
+                panel.Children.Add(LabelMax);
                 panel.Children.Add(LabelMin);
                 panel.Children.Add(slider);
             }
@@ -174,8 +173,8 @@ namespace ModelTester
             panel.Children.Add(LabelName);
 
             Grid grid = new();
-            UserControlSlider me = new() { Width = 12, Margin = new Thickness { Left = 0, Right = 0, Top = 0, Bottom = 46 } };
-            grid.Children.Add(me);
+            UserControlSlider scale = new() { Width = 12, Margin = new Thickness { Left = 0, Right = 0, Top = 0, Bottom = 46 } };
+            grid.Children.Add(scale);
             Slider slider = new()
             {
                 Orientation = Orientation.Vertical,

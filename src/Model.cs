@@ -22,7 +22,7 @@ namespace ModelTester
         }
         public void ModelCalc(DeviceSettings settings)
         {
-            float hpt, O, u;
+            float hpt, HumOil, HumIsol;
             if (type== enDeviceType.DEVICE_T35)
             {
                 // The cooling coefficient is recomputed only on every tenth call for DEVICE_T35;
@@ -41,14 +41,14 @@ namespace ModelTester
                 // Other device types pass a fixed load factor of 1.0 instead of Kn.
                 hpt = DLL.hotpoint_temp(Tb.Value, 1.0f, settings.Tnntn);
             }
-            O = DLL.oil_moisture(Tb.Value, Hrel.Value);
+            HumOil = DLL.oil_moisture(Tb.Value, Hrel.Value);
             // The insulation moisture needs both the oil moisture and the hot-spot temperature, so
             // it must come after both of them.
-            u = DLL.isol_moisture(O, hpt);
+            HumIsol = DLL.isol_moisture(HumOil, hpt);
 
             Ktts_ssi.Value = DLL.calc_isol(Tb.Value, Kn.Value, (int)settings.IsolClass);
             Ktts_vt.Value = DLL.calc_vibration(Vb.Value, 100.0f, 100.0f, Kn.Value);
-            Ktts_hum.Value = DLL.calc_humidity_oil(Tb.Value, O, u, settings.Hmp, settings.Temin);
+            Ktts_hum.Value = DLL.calc_humidity_oil(Tb.Value, HumOil, HumIsol, settings.Hmp, settings.Temin);
             Ktts_humw.Value = DLL.calc_humidity_isol();
             // The reading is shifted and scaled before use. For example, Pd = 0 gives (0 + 70) /
             // 0.7 = 100, and Pd = -70 gives 0.

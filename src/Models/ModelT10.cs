@@ -502,30 +502,30 @@ namespace ModelTester.Models
 
                 float HumIsol = isol_moisture(HumOil, Hotpoint);
 
-                float Kn = calc_isol(Pool.GetValue("Tvsm"), K1TP, (int)settings.IsolClass);
+                float Ktts_isol = calc_isol(Pool.GetValue("Tvsm"), K1TP, (int)settings.IsolClass);
 
                 // The even and odd harmonic levels are fixed at 100. Only the overall level Vb
                 // varies.
                 float vibr = calc_vibration(Pool.GetValue("Vb"), 100.0f, 100.0f, K1TP);
 
-                float humOil = calc_humidity_oil(Pool.GetValue("Tvsm"), HumOil, HumIsol, settings.Hmp, settings.Temin);
+                float Ktts_hum_oil = calc_humidity_oil(Pool.GetValue("Tvsm"), HumOil, HumIsol, settings.Hmp, settings.Temin);
 
                 // This call takes no arguments. Its result comes from state held inside the native
                 // library.
-                float humIsol = calc_humidity_isol();
+                float Ktts_hum_isol = calc_humidity_isol();
 
                 // The PD value is shifted and scaled to a percentage. For example, -70 gives 0,
                 // -35 gives 50 and 0 gives 100.
                 float pd = calc_pd((float)((Pool.GetValue("PD") + 70.0) / 0.7));
 
-                Pool.SetKtts("Kssi", Kn);
+                Pool.SetKtts("Kssi", Ktts_isol);
                 Pool.SetKtts("Kvt", vibr);
-                Pool.SetKtts("Khm", humOil);
-                Pool.SetKtts("Khw", humIsol);
+                Pool.SetKtts("Khm", Ktts_hum_oil);
+                Pool.SetKtts("Khw", Ktts_hum_isol);
                 Pool.SetKtts("Kpd", pd);
                 // The summary is computed from the same values just published, so the listed
                 // coefficients and Ktts stay consistent.
-                Pool.SetKtts("Ktts", calc_final10(Kn, humOil, humIsol, pd, vibr));
+                Pool.SetKtts("Ktts", calc_final10(Ktts_isol, Ktts_hum_oil, Ktts_hum_isol, pd, vibr));
 
                 // The archive is read after all calculations, so it reflects this run's results.
                 get_model_archive(ref archive);

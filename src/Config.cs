@@ -10,7 +10,7 @@ namespace ModelTester
     {
         public string Name { get; set; } = "";
         public string Comment { get; set; } = "";
-        public string[] Columns { get; set; } = new string[24];
+        public string[] Columns { get; set; } = new string[Const.MINUTE_ARCHIVE_SIZE];
     }
 
     /// <summary>

@@ -53,10 +53,10 @@ namespace ModelTester
             // The reading is shifted and scaled before use. For example, Pd = 0 gives (0 + 70) /
             // 0.7 = 100, and Pd = -70 gives 0.
             Ktts_pd.Value = DLL.calc_pd((float)((Pd.Value + 70)/0.7));
-            // The default device type uses the formula without the cooling coefficient. Any other
+            // DEVICE_T10 uses the formula without the cooling coefficient. Any other
             // type uses the current Ktts_eso, which is only refreshed for DEVICE_T35 and is
             // otherwise 1.0 after SensReset.
-            if (type == default(enDeviceType))
+            if (type == enDeviceType.DEVICE_T10)
             {
                 Ktts_sum.Value = DLL.calc_final10(Ktts_ssi.Value, Ktts_hum.Value, Ktts_humw.Value, Ktts_pd.Value, Ktts_vt.Value);
             }

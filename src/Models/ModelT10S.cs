@@ -155,28 +155,28 @@ namespace ModelTester.Models
             {
                 // Zeroes every scalar field before the array fields are assigned.
                 this = default;
-                dTs = new float[10];
-                dTb = new float[24];
-                Kzw = new float[10];
-                Kzs = new float[10];
-                Ktts_eso = new float[10];
-                Ktts_ssi = new float[24];
-                Knrs = new float[14];
-                Ktts_hum = new float[24];
-                Hw = new float[24];
-                Ktts_humw = new float[14];
-                Khumw = new float[14];
-                PDIprps = new float[24];
-                Kint_kor = new float[24];
-                Kint_isol = new float[24];
-                Kint_pp = new float[24];
-                Ktts_pd = new float[24];
-                Kskz = new float[24];
-                Kckv = new float[24];
-                Kcwv = new float[24];
-                Ktts_vt = new float[24];
-                Ktts_sum = new float[24];
-                PRPD = new byte[3600];
+                dTs = new float[Const.WEEK_ARCHIVE_SIZE];
+                dTb = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Kzw = new float[Const.WEEK_ARCHIVE_SIZE];
+                Kzs = new float[Const.WEEK_ARCHIVE_SIZE];
+                Ktts_eso = new float[Const.WEEK_ARCHIVE_SIZE];
+                Ktts_ssi = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Knrs = new float[Const.DAY_ARCHIVE_SIZE];
+                Ktts_hum = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Hw = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Ktts_humw = new float[Const.DAY_ARCHIVE_SIZE];
+                Khumw = new float[Const.DAY_ARCHIVE_SIZE];
+                PDIprps = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Kint_kor = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Kint_isol = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Kint_pp = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Ktts_pd = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Kskz = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Kckv = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Kcwv = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Ktts_vt = new float[Const.MINUTE_ARCHIVE_SIZE];
+                Ktts_sum = new float[Const.MINUTE_ARCHIVE_SIZE];
+                PRPD = new byte[Const.PRPD_PERIODS * Const.PRPD_PHASE_SIZE];
             }
         }
         #endregion struct
